@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class StartScript : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if (Input.anyKeyDown) {
+			Application.LoadLevel("main");
+		}
+	}
+}
