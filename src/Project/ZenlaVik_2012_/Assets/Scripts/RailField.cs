@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum Directions{ Up, Left, Down, Right}
 public class RailField
 {
 	private List<RailsTypes> possibleTypes;
