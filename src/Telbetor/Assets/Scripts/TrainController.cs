@@ -186,7 +186,7 @@ public class TrainController : Singleton<TrainController> {
 			}
 			else{
 				foreach(Wagon w in wagons){
-					if(w.typeRes == type){
+					if(w.typeRes == type && w != wagonToNotCheck){
 						int temp = w.maxCapacity - w.currentCapacity;
 						if(ammount <= temp){
 							w.currentCapacity += ammount;
