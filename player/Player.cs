@@ -43,7 +43,7 @@ public static class Player
                 default: Engine.Write("Unknown command: " + line); break;
             }
         }
-        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+        catch (Exception e)
         {
             Engine.Write("Cannot do '" + line + "': " + e.Message);
         }
