@@ -30,7 +30,7 @@ namespace UnityEngine
         internal static int LevelIndex(string name) { return levels.FindIndex(l => l.Key == name); }
 
         // The active objects of the level, prefabs held as assets left out.
-        public static GameObject[] Live() { return objects.Where(g => g.InScene && g.activeInHierarchy).ToArray(); }
+        public static GameObject[] Live() { return objects.Where(g => g.Live).ToArray(); }
 
         // Marks an object as an asset (a prefab): it is not part of the level.
         public static GameObject Asset(GameObject g) { g.asset = true; return g; }
@@ -73,17 +73,15 @@ namespace UnityEngine
             routines.Add(r);
         }
 
-        static bool Active(MonoBehaviour s) { return s.gameObject.InScene && s.gameObject.activeInHierarchy; }
-
         public static void Frame()
         {
             frame++;
             time += Step;
             foreach (var s in scripts.ToArray())
-                if (!s.started && Active(s)) { s.started = true; Call(s, "Start"); }
+                if (!s.started && s.gameObject.Live) { s.started = true; Call(s, "Start"); }
             Physics2D.Step();
             foreach (var s in scripts.ToArray())
-                if (s.started && Active(s)) Call(s, "Update");
+                if (s.started && s.gameObject.Live) Call(s, "Update");
             foreach (var r in routines.ToArray())
             {
                 if (!r.owner.gameObject.InScene) routines.Remove(r);

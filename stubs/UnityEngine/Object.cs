@@ -107,6 +107,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         internal bool InScene { get { return !destroyed && (transform.parent == null ? !asset : transform.parent.gameObject.InScene); } }
+        internal bool Live { get { return InScene && activeInHierarchy; } }
 
         public void SetActive(bool value) { activeSelf = value; }
 
@@ -134,11 +135,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            foreach (var s in components.OfType<MonoBehaviour>().ToArray())
-            {
-                var m = Engine.Method(s.GetType(), methodName);
-                if (m != null) m.Invoke(s, m.GetParameters().Length == 0 ? null : new[] { value });
-            }
+            foreach (var s in components.OfType<MonoBehaviour>().ToArray()) Engine.Call(s, methodName, value);
         }
     }
 

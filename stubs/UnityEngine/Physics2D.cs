@@ -81,8 +81,8 @@ namespace UnityEngine
 
         static void Send(Tuple<BoxCollider2D, BoxCollider2D> pair, string message)
         {
-            foreach (var s in pair.Item1.gameObject.components.OfType<MonoBehaviour>().ToArray()) Engine.Call(s, message, pair.Item2);
-            foreach (var s in pair.Item2.gameObject.components.OfType<MonoBehaviour>().ToArray()) Engine.Call(s, message, pair.Item1);
+            pair.Item1.gameObject.SendMessage(message, pair.Item2, SendMessageOptions.DontRequireReceiver);
+            pair.Item2.gameObject.SendMessage(message, pair.Item1, SendMessageOptions.DontRequireReceiver);
         }
     }
 }
