@@ -70,8 +70,8 @@ public class MapMaintainer : Singleton<MapMaintainer>
 	{
         if (charNumber == 8)
         {
-            int two = UnityEngine.Random.Range(0,2);
-            var decGO = (GameObject)Instantiate(decorationPrefabs[two],new Vector3(x, -1*y), Quaternion.Euler(new Vector3(0,0,UnityEngine.Random.Range(0,180f))));
+            int decorationIndex = UnityEngine.Random.Range(0,2);
+            var decGO = (GameObject)Instantiate(decorationPrefabs[decorationIndex],new Vector3(x, -1*y), Quaternion.Euler(new Vector3(0,0,UnityEngine.Random.Range(0,180f))));
             decGO.transform.parent = railFolder.transform;
 
         }
