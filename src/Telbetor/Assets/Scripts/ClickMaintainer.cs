@@ -64,8 +64,8 @@ public class ClickMaintainer : Singleton<ClickMaintainer>
 
     private RaycastHit2D GetFrontmostRaycastHit()
     {
-        var ray = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        var hits = Physics2D.LinecastAll(ray, ray);
+        var mousePoint = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        var hits = Physics2D.LinecastAll(mousePoint, mousePoint);
 
         if (hits.Length > 0)
         {
